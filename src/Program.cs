@@ -54,7 +54,7 @@ namespace SetIPMasEM
                             // Marks that the entry was found and rewritten in place, so it is not
                             // appended again below.
                             fileExists = true;
-                            str = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1\n"; 
+                            str = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1"; 
                         }
                     }
                     sw.WriteLine(str);
@@ -64,7 +64,7 @@ namespace SetIPMasEM
             }
             if (!fileExists)
             {
-                str = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1\n";
+                str = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1";
                 sw.WriteLine(str);
             }
             sw.Close();

@@ -10,10 +10,10 @@ namespace SetIPMasEM.Tests
         const string Enabled = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1";
 
         [Theory]
-        [InlineData(null, Enabled + "\n\n")]
-        [InlineData("A.dll 1\nB.dll 2\n", "A.dll 1\nB.dll 2\n" + Enabled + "\n\n")]
+        [InlineData(null, Enabled + "\n")]
+        [InlineData("A.dll 1\nB.dll 2\n", "A.dll 1\nB.dll 2\n" + Enabled + "\n")]
         [InlineData("A.dll 1\nPestModule.dll 0x00000003 0x00000100 0 IPM Module v.0.1\nB.dll 2\n",
-            "A.dll 1\n" + Enabled + "\n\nB.dll 2\n")]
+            "A.dll 1\n" + Enabled + "\nB.dll 2\n")]
         [InlineData("A.dll 1\r\n" + Enabled + "\r\nB.dll 2", "A.dll 1\r\n" + Enabled + "\r\nB.dll 2")]
         public void EnablesPestModuleInModuleList(string before, string after)
         {
