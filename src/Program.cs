@@ -19,8 +19,8 @@ namespace SetIPMasEM
             StreamReader sr;
             StreamWriter sw;
             string str;
-            Boolean changed = false;
-            Boolean fileExists = false;
+            Boolean alreadyEnabled = false;
+            Boolean entryFound = false;
             String OldPath = myPath + "ModuleList.dat";
             String NewPath = myPath + "ModuleListNew.dat";
             // CreateNew throws if the file exists, so a leftover copy from an earlier run is
@@ -46,14 +46,14 @@ namespace SetIPMasEM
                             // The module is already listed as enabled, so reading stops here and
                             // the flag keeps ModuleList.dat untouched; the partly written
                             // ModuleListNew.dat stays beside it.
-                            changed = true;
+                            alreadyEnabled = true;
                             break;
                         }
                         else
                         {
                             // Marks that the entry was found and rewritten in place, so it is not
                             // appended again below.
-                            fileExists = true;
+                            entryFound = true;
                             str = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1"; 
                         }
                     }
@@ -62,7 +62,7 @@ namespace SetIPMasEM
                 };
                 sr.Close();
             }
-            if (!fileExists)
+            if (!entryFound)
             {
                 str = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1";
                 sw.WriteLine(str);
@@ -71,7 +71,7 @@ namespace SetIPMasEM
 
             // File.Delete does not throw on a missing file, so when no ModuleList.dat existed the
             // copy creates it.
-            if (!changed)
+            if (!alreadyEnabled)
             {
                 File.Delete(OldPath);
                 File.Copy(NewPath, OldPath);
