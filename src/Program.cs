@@ -64,8 +64,7 @@ namespace SetIPMasEM
             }
             if (!entryFound)
             {
-                str = "PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1";
-                sw.WriteLine(str);
+                sw.WriteLine("PestModule.dll 0x00000003 0x00000100 1 IPM Module v.0.1");
             }
             sw.Close();
 
